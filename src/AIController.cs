@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AIController : MonoBehaviour
+{
+    public CharacterController targetCharacter;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CharacterWarningRangeController : MonoBehaviour
+{
+    public CharacterController selfCharacterController;
+
+    void OnTriggerEnter2D(Collider2D collision)
+    {
+        selfCharacterController.OnWarningRangeTriggerEnter(collision);
+    }
+}
