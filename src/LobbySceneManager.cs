@@ -32,10 +32,10 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
 			var cmd = new MySql.Data.MySqlClient.MySqlCommand("select sum(recentScore1+recentScore2+recentScore3+recentScore4+recentScore5) as recentScore from user where account=@account", conn);
 			cmd.Parameters.AddWithValue("account", PhotonNetwork.LocalPlayer.NickName);
 			var reader = cmd.ExecuteReader();
+			reader.Read();
+			score.text = reader["recentScore"].ToString();
 			// 關閉 MySQL 連線
 			conn.Close();
-
-			reader.Read();
         }
 		catch (MySql.Data.MySqlClient.MySqlException) {
 		}
