@@ -49,15 +49,7 @@ public class AccountTests : Host
     [Fact]
     public void TheLobbyShowsTheSumOfTheRecentScores()
     {
-        string account = NewAccount("pw", 7);
-        Load("StartScene");
-        var start = Layout.Find<StartSceneManager>("StartSceneManager");
-        start.playerAccountInputField.text = account;
-        start.playerPasswordInputField.text = "pw";
-        Layout.Click("Login");
-        Assert.True(Layout.StepUntil(() => EngineLoop.sceneName == "LobbyScene"));
-        EngineLoop.Step();
-        Assert.Equal("14", Layout.Find<LobbySceneManager>("LobbySceneManager").score.text);
+        Assert.Equal("14", EnterLobby(7).score.text);
     }
 
     [Fact]

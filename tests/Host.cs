@@ -1,5 +1,6 @@
 using System;
 using MySql.Data.MySqlClient;
+using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -19,6 +20,30 @@ public abstract class Host
     {
         SceneManager.LoadScene(scene);
         EngineLoop.Step();
+    }
+
+    // Logs a new account in from StartScene, up to the lobby's first frame.
+    protected static LobbySceneManager EnterLobby(int recentScore = 0)
+    {
+        string account = NewAccount("pw", recentScore);
+        Load("StartScene");
+        var start = Layout.Find<StartSceneManager>("StartSceneManager");
+        start.playerAccountInputField.text = account;
+        start.playerPasswordInputField.text = "pw";
+        Layout.Click("Login");
+        Assert.True(Layout.StepUntil(() => EngineLoop.sceneName == "LobbyScene"));
+        EngineLoop.Step();
+        return Layout.Find<LobbySceneManager>("LobbySceneManager");
+    }
+
+    // Joins the test room from StartScene by the given button, up to the game's first frame.
+    protected static PlayerController EnterGame(string joinButton = "JoinTestAsMothership")
+    {
+        Load("StartScene");
+        Layout.Click(joinButton);
+        Assert.True(Layout.StepUntil(() => EngineLoop.sceneName == "RoomScene"));
+        EngineLoop.Step();
+        return PlayerController.playerPair[PhotonNetwork.LocalPlayer];
     }
 
     protected static string NewAccount(string password, int recentScore = 0)
