@@ -26,7 +26,7 @@ public static class Layout
             ["Skill/WarpDrive"] = () => Skill<WarpDrive>(SkillTemplate.SkillType.Moving, 2, "Warp drive <color=#{0}>Lv{1}</color>: hold to charge, release to jump"),
             ["Skill/WideExplore"] = () => Skill<WideExplore>(SkillTemplate.SkillType.Exploring, 0, "Wide explore <color=#{0}>Lv{1}</color>: finds the planets around the ship"),
             ["Skill/PathfinderShip"] = () => Skill<PathfinderShip>(SkillTemplate.SkillType.Unit, 10, "Pathfinder ship <color=#{0}>Lv{1}</color>: a scout under your control"),
-            ["Building/MiningUpgrade"] = () => Ui("MiningUpgrade", null, typeof(MiningUpgrade)),
+            ["Building/MiningUpgrade"] = MiningUpgrade,
         };
         foreach (string name in new[] { "Mothership", "Gatekeeper", "PathfinderShip", "WarpShadow" })
             prefabs["Image/" + name] = () => new Sprite { name = name };
@@ -132,6 +132,8 @@ public static class Layout
         var tree = Child<TechnologyTree>("TechnologyTree", go.transform);
         tree.selfPlayerController = player;
         player.panelList = new List<GameObject> { skillPanel, player.planetManagementPanel, tree.gameObject };
+        Child<Button>("CoexistButton", player.planetManagementPanel.transform).onClick.AddListener(player.OnClickCoexistButton);
+        Child<Button>("BreakdownButton", player.planetManagementPanel.transform).onClick.AddListener(player.OnClickBreakdownButton);
         for (int i = 0; i < 2; i++)
         {
             GameObject button = Ui("InputButton" + (i + 1), go.transform, typeof(SkillInputButton));
@@ -176,6 +178,13 @@ public static class Layout
         if (skill is WarpDrive warpDrive)
             warpDrive.jumpInterval = 3;
         return skill.gameObject;
+    }
+
+    static GameObject MiningUpgrade()
+    {
+        GameObject go = Ui("MiningUpgrade", null, typeof(MiningUpgrade));
+        go.GetComponent<MiningUpgrade>().level = 1;
+        return go;
     }
 
     static GameObject PlanetManagementUnit()
@@ -230,6 +239,7 @@ public static class Layout
         planet.planetUICanvas = Child<Canvas>("Canvas", go.transform);
         planet.controllerNameText = Child<TextMeshPro>("NameText", planet.planetUICanvas.transform);
         planet.hpBar = Ui("HpBar", planet.planetUICanvas.transform);
+        Child<Button>("PlanetButton", planet.planetUICanvas.transform).onClick.AddListener(planet.OnClickPlanetButton);
         planet.attackDirectionObject = Ui("AttackDirection", go.transform);
         Child<PlanetWarningRangeController>("WarningRange", go.transform).selfPlanetController = planet;
         return go;

@@ -8,7 +8,8 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
+        // Listeners set in a prefab are cloned with it, pointed at the clone's objects.
+        public List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke() => new List<UnityAction>(listeners).ForEach(l => l());
     }

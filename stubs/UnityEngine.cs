@@ -75,7 +75,7 @@ namespace UnityEngine
 
         static bool Serialized(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
             || (t.IsArray && Serialized(t.GetElementType())) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]))
-            || (t.IsClass && t.IsSerializable && t.Namespace == null);
+            || (t.IsClass && t.IsSerializable && t.Namespace == null) || typeof(Delegate).IsAssignableFrom(t) || typeof(Events.UnityEvent).IsAssignableFrom(t);
 
         static object CopyValue(object value, Dictionary<Object, Object> map)
         {
@@ -92,6 +92,7 @@ namespace UnityEngine
                     foreach (object item in list) newList.Add(CopyValue(item, map));
                     return newList;
                 case string _: return value;
+                case Delegate d: return d.Target is Object t && map.TryGetValue(t, out Object target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
             }
             if (value.GetType().IsValueType) return value;
             object copy = Activator.CreateInstance(value.GetType());

@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using MySql.Data.MySqlClient;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,6 +46,28 @@ public abstract class Host
         Assert.True(Layout.StepUntil(() => EngineLoop.sceneName == "RoomScene"));
         EngineLoop.Step();
         return PlayerController.playerPair[PhotonNetwork.LocalPlayer];
+    }
+
+    // What the engine does: an animator state sending its events, a collider entering a trigger, a click.
+    protected static void Play(PlanetController planet, params string[] updateEvents)
+    {
+        var state = new OnStateCallBack { stateEnterEvent = new string[0], stateUpdateEvent = updateEvents, stateExitEvent = new string[0] };
+        state.OnStateUpdate(planet.planetAnimator, new AnimatorStateInfo(), 0);
+    }
+
+    protected static void Discover(CharacterController character, Component other)
+    {
+        character.GetComponentInChildren<CharacterWarningRangeController>().SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
+    }
+
+    protected static void Select(PlanetController planet)
+    {
+        planet.planetUICanvas.GetComponentInChildren<Button>().onClick.Invoke();
+    }
+
+    protected static PlanetController[] NeutralPlanets()
+    {
+        return EngineLoop.Live<SolidPlanetController>().Where(p => p.rawPlayer == null).ToArray();
     }
 
     protected static string NewAccount(string password, int recentScore = 0)
