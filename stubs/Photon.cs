@@ -41,7 +41,7 @@ namespace Photon.Pun
 {
     using Photon.Realtime;
 
-    public enum RpcTarget { All, Others, MasterClient }
+    public enum RpcTarget { All }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class PunRPC : Attribute { }
@@ -155,7 +155,7 @@ namespace Photon.Pun
         }
 
         static IEnumerable<PhotonView> Views(GameObject go) => go.components.OfType<PhotonView>()
-            .Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => Views(go.transform.GetChild(i).gameObject)));
+            .Concat(go.transform.children.SelectMany(t => Views(t.gameObject)));
 
         public static void Destroy(GameObject targetGo) => UnityEngine.Object.Destroy(targetGo);
     }

@@ -19,7 +19,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        public Color color = Color.white;
+        public Color color = new Color(1, 1, 1);
     }
 
     public class Image : Graphic

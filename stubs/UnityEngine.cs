@@ -18,7 +18,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object other ? this == other : base.Equals(o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
@@ -75,7 +74,7 @@ namespace UnityEngine
 
         static bool Serialized(Type t) => t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
             || (t.IsArray && Serialized(t.GetElementType())) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]))
-            || (t.IsClass && t.IsSerializable && t.Namespace == null) || typeof(Delegate).IsAssignableFrom(t) || typeof(Events.UnityEvent).IsAssignableFrom(t);
+            || (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace == null) || typeof(Delegate).IsAssignableFrom(t) || typeof(Events.UnityEvent).IsAssignableFrom(t);
 
         static object CopyValue(object value, Dictionary<Object, Object> map)
         {
@@ -214,17 +213,15 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set => SetParent(value);
+            set
+            {
+                Vector3 world = position;
+                parentTransform?.children.Remove(this);
+                parentTransform = value;
+                value?.children.Add(this);
+                position = world;
+            }
         }
-        public void SetParent(Transform newParent)
-        {
-            Vector3 world = position;
-            parentTransform?.children.Remove(this);
-            parentTransform = newParent;
-            newParent?.children.Add(this);
-            position = world;
-        }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public void SetAsFirstSibling()
         {
@@ -279,17 +276,14 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero => new Vector2(0, 0);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public override bool Equals(object o) => o is Vector2 v && this == v;
         public override int GetHashCode() => (x, y).GetHashCode();
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -361,8 +355,6 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
-        public static Color white => new Color(1, 1, 1);
-        public override string ToString() => ColorUtility.ToHtmlStringRGB(this);
     }
 
     public static class ColorUtility
