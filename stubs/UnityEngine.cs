@@ -130,7 +130,7 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public T GetComponentInChildren<T>() => GetComponent<T>() is T t && t != null ? t
+        public T GetComponentInChildren<T>() => GetComponent<T>() is T t ? t
             : transform.children.Where(c => c.gameObject.active).Select(c => c.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
 
         public void SendMessage(string methodName, object value = null)
