@@ -58,6 +58,13 @@ public static class Layout
         return condition();
     }
 
+    // An animator state of the planet sending its update events, as the engine plays it through OnStateCallBack.
+    public static void Play(PlanetController planet, params string[] updateEvents)
+    {
+        var state = new OnStateCallBack { stateEnterEvent = new string[0], stateUpdateEvent = updateEvents, stateExitEvent = new string[0] };
+        state.OnStateUpdate(planet.planetAnimator, new AnimatorStateInfo(), 0);
+    }
+
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     public static void Click(string buttonName) => Find<Button>(buttonName).onClick.Invoke();

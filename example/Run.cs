@@ -36,13 +36,12 @@ if (!Layout.StepUntil(() => EngineLoop.sceneName == "RoomScene"))
 
 // One second with the right axis held; each half second the planets' animator states run as the engine's would.
 Input.axes["Horizontal"] = 1;
-var planetStates = new OnStateCallBack { stateEnterEvent = new string[0], stateUpdateEvent = new[] { "UpdatePlanetAttribute", "ProduceResource" }, stateExitEvent = new string[0] };
 for (int frame = 1; frame <= 50; frame++)
 {
     EngineLoop.Step();
     if (frame % 25 == 0)
         foreach (PlanetController planet in EngineLoop.Live<PlanetController>().ToList())
-            planetStates.OnStateUpdate(planet.planetAnimator, new AnimatorStateInfo(), 0);
+            Layout.Play(planet, "UpdatePlanetAttribute", "ProduceResource");
 }
 PlayerController player = PlayerController.playerPair[PhotonNetwork.LocalPlayer];
 Console.WriteLine($"ship: {player.selfCharacterController.name} at {player.selfCharacterController.transform.position}, hp {player.selfCharacterController.hp}");

@@ -36,8 +36,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform))
                     CopyFields(c, (Component)pair.Value, map);
-            copy.transform.parentTransform = parent;
-            parent?.children.Add(copy.transform);
+            copy.transform.Attach(parent);
             beforeAwake?.Invoke(copy);
             EngineLoop.Add(copy);
             return (T)map[original];
@@ -58,9 +57,7 @@ namespace UnityEngine
             }
             foreach (Transform child in source.transform.children)
             {
-                GameObject childCopy = CloneObject(child.gameObject, map);
-                childCopy.transform.parentTransform = copy.transform;
-                copy.transform.children.Add(childCopy.transform);
+                CloneObject(child.gameObject, map).transform.Attach(copy.transform);
             }
             return copy;
         }
@@ -139,8 +136,8 @@ namespace UnityEngine
                 EngineLoop.Call(m, methodName, value);
         }
 
-        public static GameObject Find(string name) => EngineLoop.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && !o.destroyed);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.objects.Where(o => o.tag == tag && o.activeInHierarchy && !o.destroyed).ToArray();
+        public static GameObject Find(string name) => EngineLoop.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.objects.Where(o => o.tag == tag && o.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -216,11 +213,15 @@ namespace UnityEngine
             set
             {
                 Vector3 world = position;
-                parentTransform?.children.Remove(this);
-                parentTransform = value;
-                value?.children.Add(this);
+                Attach(value);
                 position = world;
             }
+        }
+        internal void Attach(Transform newParent)
+        {
+            parentTransform?.children.Remove(this);
+            parentTransform = newParent;
+            newParent?.children.Add(this);
         }
         public Transform GetChild(int index) => children[index];
         public void SetAsFirstSibling()
@@ -442,9 +443,12 @@ namespace UnityEngine
             var all = new List<GameObject>();
             Collect(root, all);
             objects.AddRange(all);
-            if (!loading)
-                foreach (GameObject o in all)
-                    foreach (Component c in o.components.ToList()) Wake(c);
+            if (!loading) WakeAll(all);
+        }
+        static void WakeAll(List<GameObject> all)
+        {
+            foreach (GameObject o in all)
+                foreach (Component c in o.components.ToList()) Wake(c);
         }
         static void Collect(GameObject o, List<GameObject> all)
         {
@@ -476,8 +480,7 @@ namespace UnityEngine
             sceneName = name;
             loading = true;
             try { scenes[name](); } finally { loading = false; }
-            foreach (GameObject o in objects.ToList())
-                foreach (Component c in o.components.ToList()) Wake(c);
+            WakeAll(objects.ToList());
         });
 
         // One frame: Photon's answers, Start then Update of each live behaviour, coroutines, then the end of the frame.
@@ -489,7 +492,7 @@ namespace UnityEngine
             answers.ForEach(a => a());
             foreach (MonoBehaviour m in Live<MonoBehaviour>().ToList())
             {
-                if (m.destroyed || !m.enabled || !m.gameObject.activeInHierarchy) continue;
+                if (!m.enabled || !m.gameObject.activeInHierarchy) continue;
                 if (!m.started) { m.started = true; Call(m, "Start", null); }
                 Call(m, "Update", null);
             }
@@ -504,7 +507,7 @@ namespace UnityEngine
             late.ForEach(a => a());
         }
 
-        public static IEnumerable<T> Live<T>() => objects.Where(o => !o.destroyed).SelectMany(o => o.components.OfType<T>());
+        public static IEnumerable<T> Live<T>() => objects.SelectMany(o => o.components.OfType<T>());
 
         internal static void DestroyNow(Object obj)
         {
@@ -518,7 +521,7 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
             go.destroyed = true;
             go.components.ForEach(c => c.destroyed = true);
-            go.transform.parent?.children.Remove(go.transform);
+            go.transform.Attach(null);
             objects.Remove(go);
         }
 

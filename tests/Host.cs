@@ -48,13 +48,16 @@ public abstract class Host
         return PlayerController.playerPair[PhotonNetwork.LocalPlayer];
     }
 
-    // What the engine does: an animator state sending its events, a collider entering a trigger, a click.
-    protected static void Play(PlanetController planet, params string[] updateEvents)
+
+    // Clicks the technology as many times, then lets what it unlocked start.
+    protected static void Develop(string technology, int clicks)
     {
-        var state = new OnStateCallBack { stateEnterEvent = new string[0], stateUpdateEvent = updateEvents, stateExitEvent = new string[0] };
-        state.OnStateUpdate(planet.planetAnimator, new AnimatorStateInfo(), 0);
+        for (int i = 0; i < clicks; i++)
+            Layout.Find<TechnologyTemplate>(technology).OnPointerUp(new UnityEngine.EventSystems.PointerEventData());
+        EngineLoop.Step();
     }
 
+    // What the engine does: a collider entering a trigger, a click.
     protected static void Discover(CharacterController character, Component other)
     {
         character.GetComponentInChildren<CharacterWarningRangeController>().SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());

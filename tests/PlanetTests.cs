@@ -11,13 +11,13 @@ public class PlanetTests : Host
     {
         PlayerController player = EnterGame();
         PlanetController planet = NeutralPlanets()[0];
-        Play(planet, "UpdatePlanetAttribute");
+        Layout.Play(planet, "UpdatePlanetAttribute");
         Assert.Equal("Local", planet.ownerPlayer);
 
         Discover(player.selfCharacterController, planet);
         Select(planet);
         Layout.Click("CoexistButton");
-        Play(planet, "UpdatePlanetAttribute");
+        Layout.Play(planet, "UpdatePlanetAttribute");
         Assert.Same(player.selfPlayer, planet.ownerPlayer);
         Assert.Equal(PhotonNetwork.LocalPlayer.NickName, planet.controllerNameText.text);
     }
@@ -28,7 +28,7 @@ public class PlanetTests : Host
         PlayerController player = EnterGame();
         PlanetController home = player.planetControllerList[0];
         int metal = home.metalCount;
-        Play(home, "UpdatePlanetAttribute", "ProduceResource");
+        Layout.Play(home, "UpdatePlanetAttribute", "ProduceResource");
         Assert.Equal(5, player.metalCount);
         Assert.Equal(metal - 5, home.metalCount);
     }
@@ -51,12 +51,12 @@ public class PlanetTests : Host
         Assert.Equal(0, player.metalCount);
         Assert.Equal(400, planet.ownerLeftArmy[player.selfPlayer]);
         for (int i = 0; i < 30 && !planet.planetAnimator.GetBool("BreakdownMode"); i++)
-            Play(planet, "UpdatePlanetAttribute");
+            Layout.Play(planet, "UpdatePlanetAttribute");
         Assert.True(planet.planetAnimator.GetBool("BreakdownMode"));
         Assert.Equal(0, planet.defendArmy);
 
         int hp = planet.hp;
-        Play(planet, "Breakdowning");
+        Layout.Play(planet, "Breakdowning");
         Assert.Equal(hp - 10, planet.hp);
         Assert.Equal(10, player.metalCount);
         Layout.Click("BreakdownButton");
@@ -68,14 +68,14 @@ public class PlanetTests : Host
     {
         CharacterController ship = EnterGame().selfCharacterController;
         PlanetController planet = NeutralPlanets()[0];
-        Play(planet, "UpdatePlanetAttribute");
+        Layout.Play(planet, "UpdatePlanetAttribute");
         ship.transform.position = planet.transform.position + new Vector3(3, 0, 0);
         planet.SendMessage("OnTriggerEnter2D", ship.GetComponent<Collider2D>());
         planet.GetComponentInChildren<PlanetWarningRangeController>().SendMessage("OnTriggerStay2D", ship.GetComponent<Collider2D>());
         Assert.Same(ship.gameObject, planet.defendTarget);
         Assert.True(planet.planetAnimator.GetBool("DefendMode"));
 
-        Play(planet, "DefendAttack");
+        Layout.Play(planet, "DefendAttack");
         BulletController bullet = EngineLoop.Live<BulletController>().Single();
         Assert.True(Layout.StepUntil(() => (bullet.transform.position - ship.transform.position).magnitude < 0.5f, 100));
         ship.SendMessage("OnTriggerStay2D", bullet.GetComponent<Collider2D>());
@@ -105,7 +105,7 @@ public class PlanetTests : Host
         PlanetController home = player.planetControllerList[0];
         PlanetController[] neutral = NeutralPlanets();
         foreach (PlanetController planet in neutral)
-            Play(planet, "UpdatePlanetAttribute");
+            Layout.Play(planet, "UpdatePlanetAttribute");
         neutral[0].defendArmy = 0;
         neutral[1].defendArmy = 100;
         Discover(player.selfCharacterController, neutral[0]);
@@ -116,7 +116,7 @@ public class PlanetTests : Host
         Select(home);
         Assert.Same(home, player.targetPlanet);
         Assert.Equal(new[] { false, true, false }, player.panelList.Select(p => p.activeSelf));
-        Play(home, "UpdatePlanetAttribute");
+        Layout.Play(home, "UpdatePlanetAttribute");
         EngineLoop.Step();
         var units = EngineLoop.Live<PlanetManagementUnitController>().ToList();
         Assert.Equal(new[] { Color.green, Color.blue, Color.red }, units.Select(u => u.planetIconbackground.color));
@@ -127,9 +127,8 @@ public class PlanetTests : Host
     public void AMiningUpgradeGoesOntoTheTargetPlanetOnce()
     {
         PlayerController player = EnterGame();
-        for (int i = 0; i < 3; i++)
-            Layout.Find<TechnologyTemplate>("WarpTechnology").OnPointerUp(new PointerEventData());
-        Layout.Find<TechnologyTemplate>("ExploreTechnology").OnPointerUp(new PointerEventData());
+        Develop("WarpTechnology", 3);
+        Develop("ExploreTechnology", 1);
         PlanetBuildingTemplate building = player.planetManagementPanel.GetComponentInChildren<MiningUpgrade>();
         PlanetController home = player.planetControllerList[0];
         Select(home);

@@ -9,14 +9,6 @@ public class SkillTests : Host
 {
     static readonly PointerEventData pointer = new PointerEventData();
 
-    // Clicks the technology as many times, then lets what it unlocked start.
-    static void Develop(string technology, int clicks)
-    {
-        for (int i = 0; i < clicks; i++)
-            Layout.Find<TechnologyTemplate>(technology).OnPointerUp(pointer);
-        EngineLoop.Step();
-    }
-
     // Drags the skill from its panel onto the input button, and returns the button.
     static SkillInputButton Bind(PlayerController player, SkillTemplate skill)
     {
