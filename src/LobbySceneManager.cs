@@ -12,7 +12,7 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
     public GameObject roomListTop;
     public GameObject roomButton;
     public float roomButtonDistance;
-    public List<RoomInfo> roomList;
+    public List<RoomInfo> roomList = new List<RoomInfo>();
     public TextMeshProUGUI score;
     private void Start()
     {
@@ -25,7 +25,7 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
 		// 資料庫
 
 		try {
-			var conn = Tool.CreateMysqlConnection();
+			using var conn = Tool.CreateMysqlConnection();
 			// 開啟 MySQL 連線
 			conn.Open();
 			// 查詢資料
@@ -99,7 +99,12 @@ public class LobbySceneManager : MonoBehaviourPunCallbacks
 
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {
-        this.roomList = roomList;
+        foreach (RoomInfo room in roomList)
+        {
+            this.roomList.RemoveAll(cachedRoom => cachedRoom.Name == room.Name);
+            if (!room.RemovedFromList)
+                this.roomList.Add(room);
+        }
         UpdateLobbyInfo();
     }
 }

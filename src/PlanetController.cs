@@ -91,7 +91,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
             }
         }
 
-        if (!ownerPlayer.Equals("Local"))
+        if (ownerPlayer != null && !ownerPlayer.Equals("Local"))
         {
             if (selfPlayerController != PlayerController.playerPair[ownerPlayer])
             {
@@ -126,7 +126,7 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
         if (!photonView.IsMine)
             return;
 
-        if (!ownerPlayer.Equals("Local") && metalCount > 0)
+        if (ownerPlayer != null && !ownerPlayer.Equals("Local") && metalCount > 0)
         {
             int usedMetal = (metalCount >= miningSpeed)? miningSpeed : metalCount;
             metalCount -= usedMetal;
@@ -287,9 +287,9 @@ public class PlanetController : MonoBehaviourPunCallbacks, IPunObservable
             gasCount = (int)stream.ReceiveNext();
             nuclearCount = (int)stream.ReceiveNext();
 
-            if (selfPlayerController != PlayerController.playerPair[ownerPlayer])
+            if (selfPlayerController != PlayerController.playerPair.GetValueOrDefault(ownerPlayer ?? "Local"))
             {
-                selfPlayerController = PlayerController.playerPair[ownerPlayer];
+                selfPlayerController = PlayerController.playerPair.GetValueOrDefault(ownerPlayer ?? "Local");
             }
         }
     }

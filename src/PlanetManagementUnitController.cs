@@ -26,7 +26,7 @@ public class PlanetManagementUnitController : MonoBehaviour
             }
             planetIconbackground.color = Color.green;
         }
-        else if (selfPlanetController.ownerPlayer.Equals("Local") && selfPlanetController.defendArmy <= 0)
+        else if ("Local".Equals(selfPlanetController.ownerPlayer) && selfPlanetController.defendArmy <= 0)
         {
             planetIconbackground.color = Color.blue;
         }

@@ -23,7 +23,7 @@ public class StartSceneManager : MonoBehaviourPunCallbacks
     {
         try
         {
-            MySqlConnection tempMysql = Tool.CreateMysqlConnection();
+            using MySqlConnection tempMysql = Tool.CreateMysqlConnection();
             tempMysql.Open();
             MySqlCommand readCommand = new MySqlCommand("select*from user where account=@account and password=@password", tempMysql);
             readCommand.Parameters.AddWithValue("account", playerAccountInputField.text);
@@ -55,7 +55,7 @@ public class StartSceneManager : MonoBehaviourPunCallbacks
         }
         try
         {
-            MySqlConnection tempMysql = Tool.CreateMysqlConnection();
+            using MySqlConnection tempMysql = Tool.CreateMysqlConnection();
             tempMysql.Open();
             MySqlCommand writeCommand = new MySqlCommand("insert into user set account=@account, password=@password, recentScore1=0,recentScore2=0,recentScore3=0,recentScore4=0,recentScore5=0", tempMysql);
             writeCommand.Parameters.AddWithValue("account", playerAccountInputField.text);

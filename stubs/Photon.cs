@@ -31,6 +31,7 @@ namespace Photon.Realtime
         public RoomInfo(string name, int playerCount) { Name = name; PlayerCount = playerCount; }
         public string Name { get; }
         public int PlayerCount { get; set; }
+        public bool RemovedFromList { get; set; }
     }
 
     public class RoomOptions { }
@@ -117,6 +118,9 @@ namespace Photon.Pun
             Answer(c => c.OnRoomListUpdate(cloudRooms.ToList()));
             return true;
         }
+
+        // Host: another player opened, changed or closed a room; the lobby hears of that room alone, as Photon sends only changes.
+        public static void AnnounceCloudRoom(RoomInfo room) => Answer(c => c.OnRoomListUpdate(new List<RoomInfo> { room }));
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null, TypedLobby typedLobby = null)
         {

@@ -20,6 +20,14 @@ public class PlanetTests : Host
         Layout.Play(planet, "UpdatePlanetAttribute");
         Assert.Same(player.selfPlayer, planet.ownerPlayer);
         Assert.Equal(PhotonNetwork.LocalPlayer.NickName, planet.controllerNameText.text);
+
+        // Two more players coexist as strongly: no one holds half the power, so the planet has no owner and yields nothing.
+        planet.ownerPowerNumber[new Photon.Realtime.Player()] = 100;
+        planet.ownerPowerNumber[new Photon.Realtime.Player()] = 100;
+        Layout.Play(planet, "UpdatePlanetAttribute", "ProduceResource");
+        EngineLoop.Step();
+        Assert.Null(planet.selfPlayerController);
+        Assert.Equal(0, player.metalCount);
     }
 
     [Fact]

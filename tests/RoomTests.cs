@@ -38,6 +38,14 @@ public class RoomTests : Host
         Assert.Equal(new[] { "Full", "Other" }, buttons.Select(b => b.name));
         Assert.Equal("Other", buttons[1].transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text);
 
+        // Another player opens a room: the lobby hears of that room alone and keeps the others.
+        var opened = new RoomInfo("New", 1);
+        PhotonNetwork.cloudRooms.Add(opened);
+        PhotonNetwork.AnnounceCloudRoom(opened);
+        EngineLoop.Step();
+        buttons = GameObject.FindGameObjectsWithTag("room");
+        Assert.Equal(new[] { "Full", "Other", "New" }, buttons.Select(b => b.name));
+
         buttons[1].GetComponent<Button>().onClick.Invoke();
         Assert.True(Layout.StepUntil(() => EngineLoop.sceneName == "RoomScene"));
         Assert.Equal(2, PhotonNetwork.cloudRooms[2].PlayerCount);
