@@ -2,15 +2,15 @@ using UnityEngine;
 
 public class PathfinderShip : SkillTemplate
 {
-    public Camera rowPlayerCamera;
-    public CharacterController rowCharacterController;
+    public Camera rawPlayerCamera;
+    public CharacterController rawCharacterController;
     public Vector3 arrivedPosition;
     
     public override void UseSkill()
     {
         selfPlayerController.clientCamera.enabled = false;
         selfPlayerController.selfCharacterController.isControl = false;
-        if (rowCharacterController == null)
+        if (rawCharacterController == null)
         {
             if (selfPlayerController.metalCount >= metalCost)
             {
@@ -19,19 +19,19 @@ public class PathfinderShip : SkillTemplate
                 PathfinderShipController selfPathfinder = PathfinderShipObject.GetComponent<PathfinderShipController>();
                 Tool.RpcUploadInfo(selfPathfinder.photonView, "RpcCharacterChange", "SelfPlayer", selfPlayerController.selfPlayer);
 
-                rowPlayerCamera = selfPlayerController.clientCamera;
+                rawPlayerCamera = selfPlayerController.clientCamera;
                 selfPlayerController.clientCamera = selfPathfinder.characterCamera;
-                rowCharacterController = selfPlayerController.selfCharacterController;
+                rawCharacterController = selfPlayerController.selfCharacterController;
                 selfPlayerController.selfCharacterController = selfPathfinder;
             }
         }
         else
         {
             Photon.Pun.PhotonNetwork.Destroy(selfPlayerController.selfCharacterController.gameObject);
-            selfPlayerController.clientCamera = rowPlayerCamera;
-            rowPlayerCamera = null;
-            selfPlayerController.selfCharacterController = rowCharacterController;
-            rowCharacterController = null;
+            selfPlayerController.clientCamera = rawPlayerCamera;
+            rawPlayerCamera = null;
+            selfPlayerController.selfCharacterController = rawCharacterController;
+            rawCharacterController = null;
         }
         selfPlayerController.clientCamera.enabled = true;
         selfPlayerController.selfCharacterController.isControl = true;
